@@ -1,0 +1,13 @@
+namespace Gems.Metrics
+{
+    public enum MetricType
+    {
+        Counter,
+        Increment,
+        Decrement,
+        Gauge,
+        Histogram,
+        Set,
+        Timer,
+    }
+}
