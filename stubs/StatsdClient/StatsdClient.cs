@@ -72,7 +72,6 @@ namespace StatsdClient
                 return;
             }
 
-            var message = string.Format(CultureInfo.InvariantCulture, "{0}{1}:{2}|{3}", prefix, statName, value, type);
             if (sampleRate < 1)
             {
                 lock (Random)
@@ -82,9 +81,10 @@ namespace StatsdClient
                         return;
                     }
                 }
-
-                message += string.Format(CultureInfo.InvariantCulture, "|@{0}", sampleRate);
             }
+
+            var format = sampleRate < 1 ? "{0}{1}:{2}|{3}|@{4}" : "{0}{1}:{2}|{3}";
+            var message = string.Format(CultureInfo.InvariantCulture, format, prefix, statName, value, type, sampleRate);
 
             if (tags != null && tags.Length > 0)
             {
