@@ -33,8 +33,7 @@ namespace Gems.Metrics.DataDog
                 throw new ArgumentException("Должен быть задан параметр с ключом statsdPort.", "parameters");
             }
 
-            int port;
-            if (!int.TryParse(parameters["statsdPort"], out port))
+            if (!int.TryParse(parameters["statsdPort"], out _))
             {
                 throw new ArgumentException("Значение ключа statsdPort не может быть приведено к Int32.", "parameters");
             }
